@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+
+namespace DisinstallaLauncherPrecedente
+{
+    /// <summary>
+    /// 
+    /// Interfaccia di oggetto <see cref="IErrorResult">IerrorResult</see>
+    /// Utilizzato per analizzare i messaggi di errore e le
+    /// collection di errori provenienti dai <see cref="CResult">CResult</see>
+    /// 
+    /// </summary>
+    internal interface IErrorResult
+    {
+        string Message { get; }
+        IReadOnlyCollection<CError> Errors { get; }
+    }
+}
