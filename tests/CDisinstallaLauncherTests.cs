@@ -138,7 +138,7 @@ namespace DisinstallaLauncherPrecedente.Tests
         }
 
         [Fact]
-        public void LeggiShortcutEEliminaShortcup_RispondonoErrorePerPercorsoMancanteOFileNonCollegamento()
+        public void LeggiShortcutEEliminaShortcut_RispondonoErrorePerPercorsoMancanteOFileNonCollegamento()
         {
             string testo = Path.Combine(_mario, "Desktop", "NonCollegamento.lnk");
             File.WriteAllText(testo, "non sono un collegamento");
@@ -146,8 +146,8 @@ namespace DisinstallaLauncherPrecedente.Tests
             Assert.True(CShortcutHelper.LeggiShortcut("").Failure);
             Assert.True(CShortcutHelper.LeggiShortcut(Path.Combine(_mario, "Manca.lnk")).Failure);
             Assert.True(CShortcutHelper.LeggiShortcut(testo).Failure);
-            Assert.True(CShortcutHelper.EliminaShortcupSuDesktop(Path.Combine(_mario, "Manca.lnk"), "/opt").Failure);
-            Assert.True(CShortcutHelper.EliminaShortcupSuDesktop(testo, "").Failure);
+            Assert.True(CShortcutHelper.EliminaShortcutSuDesktop(Path.Combine(_mario, "Manca.lnk"), "/opt").Failure);
+            Assert.True(CShortcutHelper.EliminaShortcutSuDesktop(testo, "").Failure);
             Assert.True(File.Exists(testo));
         }
     }

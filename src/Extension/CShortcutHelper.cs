@@ -55,7 +55,7 @@ namespace DisinstallaLauncherPrecedente
         /// <summary>
         /// Questa funzione elimina lo shortcut dal desktop
         /// </summary>
-        public static CResult<bool> EliminaShortcupSuDesktop(string pLinkPath, string pPathGestionale)
+        public static CResult<bool> EliminaShortcutSuDesktop(string pLinkPath, string pPathGestionale)
         {
             try
             {
@@ -86,7 +86,7 @@ namespace DisinstallaLauncherPrecedente
             try
             {
                 DirectoryInfo directory = new DirectoryInfo(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
-                foreach (FileInfo file in directory.GetFiles("*.lnk")) EliminaShortcupSuDesktop(file.FullName, pPathMatch);
+                foreach (FileInfo file in directory.GetFiles("*.lnk")) EliminaShortcutSuDesktop(file.FullName, pPathMatch);
                 return new CSuccessResult<bool>(true);
             }
             catch (Exception ex)
