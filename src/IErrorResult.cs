@@ -4,7 +4,7 @@ namespace DisinstallaLauncherPrecedente
 {
     /// <summary>
     /// 
-    /// Interfaccia di oggetto <see cref="IErrorResult">IerrorResult</see>
+    /// Interfaccia di oggetto <see cref="IErrorResult">IErrorResult</see>
     /// Utilizzato per analizzare i messaggi di errore e le
     /// collection di errori provenienti dai <see cref="CResult">CResult</see>
     /// 

@@ -167,8 +167,7 @@ namespace DisinstallaLauncherPrecedente
                     return new CErrorResult<WindowsShortcut>($"Il file di collegamento '{shortcutPath}' non esiste.");
                 }
 
-                var finalLink = WindowsShortcut.Load(shortcutPath);
-                return new CSuccessResult<WindowsShortcut>(finalLink);
+                return new CSuccessResult<WindowsShortcut>(WindowsShortcut.Load(shortcutPath));
             }
             catch (Exception ex)
             {

@@ -70,13 +70,13 @@ namespace DisinstallaLauncherPrecedente
     /// </summary>
     public class CErrorResult : CResult, IErrorResult
     {
-        // Inizializzazione di nuova istanza della classe <see cref="CErroreResult"/>
+        // Inizializzazione di nuova istanza della classe <see cref="CErrorResult"/>
         // Passando un messaggio, poi passa al costruttore seguente, creando una lista vuota
         public CErrorResult(string message) : this(message, Array.Empty<CError>())
         {
         }
 
-        // Inizializzazione di nuova istanza della classe <see cref="CErroreResult"/>
+        // Inizializzazione di nuova istanza della classe <see cref="CErrorResult"/>
         // Passando un messaggio dell'errore ottenuto e una coleciotn di istanze errore <see cref="System.Collections.Generic.IReadOnlyCollection{CError}"/>
         public CErrorResult(string message, IReadOnlyCollection<CError> errors)
         {

@@ -38,7 +38,7 @@ namespace DisinstallaLauncherPrecedente
             {
                 foreach (var userPath in Directory.GetDirectories(usersDirectory)) // Scorro la directory C:\\Users e le singole Cartelle
                 {
-                    // Elimino la vecchia colla Startup
+                    // Elimino i vecchi collegamenti di Startup
                     EliminaVecchioStartupAutomatico(folderName, usersDirectory);
 
                     // Aggiungo i percorsi di installazione belli
